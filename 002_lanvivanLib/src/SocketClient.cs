@@ -305,6 +305,12 @@ namespace lanvivan.Lib
                         receiveNotify(state.Message.ToString());
                     }
                 }
+                else
+                {
+                    // Zero bytes: the server closed the connection.
+                    Close();
+                    return;
+                }
 
                 // folyamatos vétel
                 StateObject state2 = new StateObject(sck);
