@@ -171,6 +171,7 @@ namespace CommanderKS.Tests.Program
             Control owner = new Control();
             owner.CreateControl();
             using (Device device = new Device())
+            try
             {
                 KSLAN link = new KSLAN(owner);
                 List<string> got = new List<string>();
@@ -193,6 +194,9 @@ namespace CommanderKS.Tests.Program
 
                 Assert.Equal(new[] { "shot 2 1.25 False", "msg a b", "shot 5 3.5 True", "start SHOOTING m4s",
                     "error Reset failed: Klemmer 3", "reset SHOOTING m4s" }, got);
+            }
+            finally
+            {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
         }
