@@ -26,6 +26,16 @@ namespace CommanderKS.Tests.Program
             Assert.Equal("STOP", app.Label("lblKommando"));
         }
 
+        /// <summary>Starts the match without a practice series and runs it to ATTENTION.</summary>
+        private static void StartToAttention(App app)
+        {
+            app.Get<CheckBox>("chkProbe").Checked = false;
+            app.Click("btnStartWettk");
+            app.Device.Expect("RESET");
+            app.At(60);
+            app.Device.Expect("RED");
+        }
+
         [Fact]
         public void Match_RunsProbeAndSixSeriesThenResetsTheDevice()
         {
@@ -82,12 +92,7 @@ namespace CommanderKS.Tests.Program
                 app.Device.Send("MENU 3 6");
                 Ui.Until(() => app.Get<RadioButton>("mmDuell").Checked);
                 Assert.Equal(3, app.Get<int>("_schiesszeit"));
-                app.Get<CheckBox>("chkProbe").Checked = false;
-                app.Click("btnStartWettk");
-                app.Device.Expect("RESET");
-
-                app.At(60);
-                app.Device.Expect("RED");
+                StartToAttention(app);
                 app.At(67);
                 Assert.Equal("-1-", app.Label("lblKommando"));
                 app.At(70);
@@ -114,11 +119,7 @@ namespace CommanderKS.Tests.Program
             {
                 app.Device.Send("MENU 3 7");
                 Ui.Until(() => app.Get<Button>("btnNextSerie").Visible);
-                app.Get<CheckBox>("chkProbe").Checked = false;
-                app.Click("btnStartWettk");
-                app.Device.Expect("RESET");
-                app.At(60);
-                app.Device.Expect("RED");
+                StartToAttention(app);
                 app.At(67);
                 app.Device.Expect("GREEN");
                 app.At(130);
@@ -139,10 +140,7 @@ namespace CommanderKS.Tests.Program
         {
             using (App app = new App())
             {
-                app.Click("btnStartWettk");
-                app.Device.Expect("RESET");
-                app.At(60);
-                app.Device.Expect("RED");
+                StartToAttention(app);
 
                 app.Device.Send("ERR Reset failed: Klemmer 3");
                 Ui.Until(() => app.Get<Label>("lblFehler").Visible);
