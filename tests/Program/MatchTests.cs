@@ -176,7 +176,7 @@ namespace CommanderKS.Tests.Program
                 app.Panel.CreateSeries(false);
                 for (int i = 0; i < 30; i++) app.Panel.Resultat.AddShot(new Shot(i % 3 == 0 ? 0 : 1, 1f, true));
                 app.Panel.Serien.Clear();
-                string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
                 Directory.CreateDirectory(folder);
                 string[] before = Directory.GetFiles(folder);
 
