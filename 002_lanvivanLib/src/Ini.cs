@@ -338,9 +338,10 @@ namespace lanvivan.Lib
 		private void getinifile()
 		{
 			// Loading is lazy. An empty file leaves the line list empty, so it is read again on
-			// every access.
-			if (_Zeilen.Count == 0)
-				ReadFile();
+			// every access. The lock keeps two first accesses from reading it twice.
+			lock(padlock)
+				if (_Zeilen.Count == 0)
+					ReadFile();
 		}
 		//------------------------------------------------------ Datei-Scan-Funktionen
 
@@ -636,7 +637,7 @@ namespace lanvivan.Lib
 				getinifile();
 				lock(readlock) 
 				{
-					// When the section does not exist, von and bis equal the line count, so the
+					// When the section is not in the file, von and bis equal the line count, so the
 					// new block is appended after a blank separator line.
 					int n = _Zeilen.Count;
 					int m = _Zeilen.Count;
@@ -645,13 +646,15 @@ namespace lanvivan.Lib
 
 					// The section name is not combined with Context here. The header is written in
 					// the caller's case with brackets removed.
-					if (SectionExists(sSection)) {
+					if (SectionExists(sSection) && GetSection(sSection).ZeilenNr >= 0) {
 						Section s = GetSection(sSection);
 						von = s.ZeilenNr;
-						// The section must contain at least one key, otherwise this index throws
-						// and the call fails. Lines after the last key are copied, not replaced.
-						Key k = (Key)s.Keys[s.Keys.Count-1];  // letzter Key
-						bis = k.ZeilenNr;
+						// The block ends at the section's last key in the file, or at its header when
+						// it has none; keys set at run time (line -1) are not in the file. Lines after
+						// that are copied, not replaced.
+						bis = von;
+						foreach (Key k in s.Keys)  // letzter Key
+							if (k.ZeilenNr > bis) bis = k.ZeilenNr;
 					}				
 			  
 					Encoding enc = Encoding.GetEncoding(1252);
@@ -715,9 +718,7 @@ namespace lanvivan.Lib
 		{  
 			try 
 			{
-				// Nothing is written unless the file was loaded and has at least one section. Keys
-				// set before any read are therefore lost.
-				if (_Zeilen.Count < 1) return;
+				// Nothing is written while no section is known; an empty file gets the sections set.
 				if (_Sections.Count < 1) return;
 
 				Encoding enc = Encoding.GetEncoding(1252);

@@ -19,9 +19,11 @@ namespace lanvivan.Lib
         private System.Threading.AutoResetEvent disconnectDone = new System.Threading.AutoResetEvent(false);
         /// <summary>
         /// Code page 1250 is the default for both Send and text receive, and the Encoding property
-        /// can replace it. Being single-byte, it means a receive chunk never splits a character.
+        /// can replace it. Text receive decodes through one decoder, which keeps the bytes of a
+        /// character that a receive chunk splits until the rest arrives.
         /// </summary>
         private System.Text.Encoding _encoding = System.Text.Encoding.GetEncoding(1250);
+        private System.Text.Decoder _decoder;
 
         protected System.Windows.Forms.Control _invokeControl;
 
@@ -129,6 +131,9 @@ namespace lanvivan.Lib
 
         ~SocketClient()
         {
+            // No handler runs on the finalizer thread.
+            onClientDisconnect = null;
+            onErrLog = null;
             Close();
         }
 
@@ -146,7 +151,7 @@ namespace lanvivan.Lib
         public System.Text.Encoding Encoding
         {
             get { return _encoding; }
-            set { _encoding = value; }
+            set { _encoding = value; _decoder = null; }
         }
 
         /// <summary>
@@ -172,7 +177,8 @@ namespace lanvivan.Lib
         /// <returns></returns>
         public bool Connect()
         {
-            // Returns false without trying when already connected or when there is no socket.
+            // Returns false without trying when already connected or when there is no socket. A
+            // socket that Close has closed is replaced by a new one.
             if (_workSocket != null && !_isConnected)
             {
                 try
@@ -197,6 +203,11 @@ namespace lanvivan.Lib
                     string msg = string.Format("SocketClient.Connect: SocketException: {0}", e.Message);
                     _ErrLog(msg);
                     return false;
+                }
+                catch (System.ObjectDisposedException)
+                {
+                    this._workSocket = new Socket(this._remoteEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+                    return Connect();
                 }
             }
             else
@@ -225,19 +236,17 @@ namespace lanvivan.Lib
         /// </summary>
         public void Close()
         {
-            // The flag is cleared first so Send stops writing. Shutdown and Close run only on a
-            // connected socket. The disconnect event fires on every call, including from Dispose
-            // and the finalizer.
+            // The flag is cleared first so Send stops writing. Shutdown runs only on a connected
+            // socket; the socket is closed in any case. The disconnect event fires on every call,
+            // including from Dispose, but not from the finalizer.
             _isConnected = false;
 
             if (_workSocket != null)
                 try
                 {
                     if (_workSocket.Connected)
-                    {
                         _workSocket.Shutdown(SocketShutdown.Both);
-                        _workSocket.Close();
-                    }
+                    _workSocket.Close();
                 }
                 catch (Exception e)
                 {
@@ -299,9 +308,12 @@ namespace lanvivan.Lib
                     else
                     {
                         // karakteres működés
-                        state.Message.Append(_encoding.GetString(state.Buffer, 0, received));
-                        // Each receive uses a fresh StateObject, so Message holds only this chunk:
-                        // at most 1024 bytes, which gives at most 1024 characters.
+                        if (_decoder == null) _decoder = _encoding.GetDecoder();
+                        char[] chars = new char[_decoder.GetCharCount(state.Buffer, 0, received)];
+                        _decoder.GetChars(state.Buffer, 0, received, chars, 0);
+                        state.Message.Append(chars);
+                        // Each receive uses a fresh StateObject, so Message holds only the text
+                        // of this chunk of at most 1024 bytes.
                         receiveNotify(state.Message.ToString());
                     }
                 }

@@ -44,13 +44,16 @@ namespace lanvivan.Lib
         {
             get
             {
-                // The keys are copied without taking the SyncRoot lock, so a connect or remove
-                // running at the same time can change the count.
-                string[] res = new string[_workerScks.Count];
-                int wco = 0;
-                foreach (DictionaryEntry d in _workerScks)
-                    res[wco++] = (string)d.Key;
-                return res;
+                // The keys are copied under the SyncRoot lock, so a connect or remove running at
+                // the same time waits.
+                lock (_workerScks.SyncRoot)
+                {
+                    string[] res = new string[_workerScks.Count];
+                    int wco = 0;
+                    foreach (DictionaryEntry d in _workerScks)
+                        res[wco++] = (string)d.Key;
+                    return res;
+                }
             }
         }
 
@@ -177,10 +180,11 @@ namespace lanvivan.Lib
             }
             catch (Exception ex)
             {
-                // Construction failures go to onErrLog, but a handler can only be attached after
-                // the constructor returns, so nothing may receive this.
+                // A handler can only be attached after the constructor returns, so the failure
+                // goes to the caller as well.
                 string sm = string.Format("Exception in SocketServer: {0}", ex.Message);
                 _ErrLog(sm);
+                throw;
             }
         }
 
@@ -223,6 +227,7 @@ namespace lanvivan.Lib
             {
                 string sm = string.Format("Exception in SocketServer: {0}", ex.Message);
                 _ErrLog(sm);
+                throw;
             }
         }
 
@@ -253,7 +258,7 @@ namespace lanvivan.Lib
                 Socket sck = null;
                 try
                 {
-                    sck = (Socket)_workerScks.GetByIndex(idx);
+                    sck = (Socket)_workerScks[sckId];
                     sck.Send(buffer);      // Send the data to the remote Client
                 }
                 catch (SocketException e)
@@ -283,7 +288,7 @@ namespace lanvivan.Lib
                 Socket sck = null;
                 try
                 {
-                    sck = (Socket)_workerScks.GetByIndex(idx);
+                    sck = (Socket)_workerScks[sckId];
                     byte[] buffer = _encoding.GetBytes(msg);
                     sck.Send(buffer);      // Send the data to the remote Client
                 }
@@ -315,12 +320,10 @@ namespace lanvivan.Lib
             {
                 try
                 {
-                    // Each send may remove a worker from the list during the loop. The exception
-                    // that causes is caught below and stops the broadcast to the remaining
-                    // clients.
-                    foreach (DictionaryEntry de in _workerScks)
+                    // Each send may remove a worker from the list, so the loop runs over a copy of
+                    // the ids.
+                    foreach (string sckId in WorkerIDs)
                     {
-                        string sckId = (string)de.Key;
                         SocketSend(sckId, msg);
                     }
                 }
@@ -342,9 +345,8 @@ namespace lanvivan.Lib
             {
                 try
                 {
-                    foreach (DictionaryEntry de in _workerScks)
+                    foreach (string sckId in WorkerIDs)
                     {
-                        string sckId = (string)de.Key;
                         SocketSend(sckId, buffer);
                     }
                 }
@@ -439,17 +441,17 @@ namespace lanvivan.Lib
                 CheckErrorCode("ConnectCallBack", soer, workerSck);
 
                 // A client over the cap is accepted, added and its receive started before it is
-                // removed. With a cap of 5, the sixth client gets a disconnect notification and
-                // then a connect notification.
+                // removed. With a cap of 5, the sixth client gets only a disconnect notification.
                 if (_workerScks.Count > _maxClients)
                 {
                     removeWorker(sckId);
                 }
+                else
+                {
+                    connectNotify(sckId);
+                }
 
-                connectNotify(sckId);
-
-                // The next accept is started only on this path. After a SocketException the method
-                // returns, and no more clients are accepted.
+                // The next accept is started here, or after a SocketException in the catch below.
                 _mainSocket.BeginAccept(new AsyncCallback(ConnectCallBack), null);
             }
             catch (ObjectDisposedException)
@@ -458,6 +460,9 @@ namespace lanvivan.Lib
             catch (SocketException se)
             {
                 CheckErrorCode("ConnectCallBack", se.SocketErrorCode, workerSck);
+                // A client that failed while being accepted does not stop the next accept.
+                try { _mainSocket.BeginAccept(new AsyncCallback(ConnectCallBack), null); }
+                catch (ObjectDisposedException) { }
                 return;
             }
         }
@@ -552,10 +557,12 @@ namespace lanvivan.Lib
                 }
                 finally
                 {
-                    // This removal runs outside the lock.
-                    int idx = _workerScks.IndexOfKey(sckId);
-                    if (idx >= 0)
-                        _workerScks.RemoveAt(idx);
+                    lock (_workerScks.SyncRoot)
+                    {
+                        int idx = _workerScks.IndexOfKey(sckId);
+                        if (idx >= 0)
+                            _workerScks.RemoveAt(idx);
+                    }
                 }
             }
         }

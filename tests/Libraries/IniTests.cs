@@ -89,6 +89,14 @@ namespace CommanderKS.Tests.Libraries
             Assert.Equal(8, _ini.GetInt("[Main]", "Count", 0));
             Assert.Equal(_ini.AppPath + "/x", _ini.GetString("[Main]", "Path"));
             Assert.Equal("v", _ini.GetString("[New]", "Key"));
+
+            // An empty file gets the values set.
+            File.WriteAllText(_file, "");
+            _ini.Filename = _file;
+            _ini.SetString("[Main]", "Name", "x");
+            _ini.WriteFile();
+            _ini.Refresh();
+            Assert.Equal("x", _ini.GetString("[Main]", "Name"));
         }
 
         [Fact]
@@ -96,11 +104,18 @@ namespace CommanderKS.Tests.Libraries
         {
             _ini.WriteSection("[Other]", new[] { "A=2", "C=3" });
             _ini.WriteSection("[Added]", new[] { "Z=26" });
+            File.AppendAllText(_file, "[Empty]\r\n");
+            _ini.Refresh();
+            _ini.WriteSection("[Empty]", new[] { "E=5" });
+            // The last key of [Main] is now a default that was only read, not in the file.
+            Assert.Equal("", _ini.GetString("[Main]", "Unset"));
+            _ini.WriteSection("[Main]", new[] { "Count=8" });
 
             Assert.Equal(2, _ini.GetInt("[Other]", "A", 0));
             Assert.Equal(3, _ini.GetInt("[Other]", "C", 0));
             Assert.Equal(26, _ini.GetInt("[Added]", "Z", 0));
-            Assert.Equal(7, _ini.GetInt("[Main]", "Count", 0));
+            Assert.Equal(5, _ini.GetInt("[Empty]", "E", 0));
+            Assert.Equal(8, _ini.GetInt("[Main]", "Count", 0));
             Assert.Equal("// head comment", File.ReadAllLines(_file)[0]);
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using lanvivan.Lib;
@@ -53,6 +54,13 @@ namespace CommanderKS.Tests.Libraries
                 server.SocketSend("grüezi");
                 Assert.Equal("grüezi", Take(clientGot));
 
+                // A UTF-8 character split across two receives.
+                client.Encoding = Encoding.UTF8;
+                server.SocketSend(id.Substring(8), new byte[] { 0xC3 });
+                Thread.Sleep(200);
+                server.SocketSend(id.Substring(8), new byte[] { 0xBC });
+                Assert.Equal("ü", Take(clientGot) + Take(clientGot));
+
                 client.ByteReceive = true;
                 server.SocketSend(id.Substring(8), new byte[] { 0, 1, 255 });
                 Assert.True(bytesGot.TryTake(out byte[] bytes, 5000));
@@ -63,6 +71,10 @@ namespace CommanderKS.Tests.Libraries
                 Assert.Equal(0, server.WorkerCount);
                 Assert.True(clientClosed.Wait(5000));
                 Assert.False(client.IsConnected);
+
+                // The same client connects again after the server closed it.
+                Assert.True(client.Connect());
+                Assert.StartsWith("connect 127.0.0.1:", Take(events));
             }
             finally
             {
@@ -84,11 +96,10 @@ namespace CommanderKS.Tests.Libraries
             try
             {
                 foreach (SocketClient c in clients)
-                {
                     Assert.True(c.Connect());
-                    Take(connects);
-                }
+                for (int i = 0; i < 5; i++) Take(connects);
                 Take(disconnects);
+                Assert.False(connects.TryTake(out string _, 300), "connect reported for a dropped client");
                 Assert.Equal(5, server.WorkerCount);
 
                 server.Shutdown();
@@ -99,6 +110,41 @@ namespace CommanderKS.Tests.Libraries
             finally
             {
                 foreach (SocketClient c in clients) c.Dispose();
+                server.Shutdown();
+            }
+        }
+
+        [Fact]
+        public void Server_KeepsAcceptingPastAFailedClientAndReportsATakenPort()
+        {
+            string desc = Device.FreePortDesc();
+            IPEndPoint ep = IPPort.GetPortByDesc(desc);
+            SocketServer server = new SocketServer(desc, true, false);
+            var connects = new BlockingCollection<string>();
+            var hold = new ManualResetEventSlim();
+            server.onClientConnect += (s, id) => { connects.Add(id); hold.Wait(5000); };
+            Socket[] clients = { new Socket(ep.AddressFamily, SocketType.Stream, ProtocolType.Tcp),
+                new Socket(ep.AddressFamily, SocketType.Stream, ProtocolType.Tcp) };
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => new SocketServer(desc, true, false));
+
+                // While the server handles one client, another connects and resets at once.
+                clients[0].Connect(ep);
+                Take(connects);
+                using (Socket gone = new Socket(ep.AddressFamily, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    gone.Connect(ep);
+                    gone.LingerState = new LingerOption(true, 0);
+                }
+                Thread.Sleep(200);
+                hold.Set();
+                clients[1].Connect(ep);
+                Assert.Equal(clients[1].LocalEndPoint.ToString(), Take(connects));
+            }
+            finally
+            {
+                foreach (Socket c in clients) c.Close();
                 server.Shutdown();
             }
         }
