@@ -49,7 +49,10 @@ namespace CommanderKS.Tests.Program
                 Series(app, 77, "SHOT 1 2.00 0");
                 for (int nr = 1; nr <= 6; nr++)
                 {
-                    app.At(93);
+                    // The next series starts inside this tick; the stopwatch shows it from 00:00.
+                    app.Set("_timeBase", DateTime.Now.AddSeconds(-93.3));
+                    app.Call("tmrSekunde_Tick", null, EventArgs.Empty);
+                    Assert.Equal("00:00", app.Label("lblStopwatch"));
                     app.Device.Expect("RESET");
                     Assert.Equal(string.Format("load (Serie {0}) ...", nr), app.Label("lblKommando"));
                     Series(app, 77, "SHOT 1 2.00 0", "SHOT 4 3.25 0");

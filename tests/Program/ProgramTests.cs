@@ -229,6 +229,19 @@ namespace CommanderKS.Tests.Program
                 panel.ClearAll();
                 Assert.Empty(panel.Serien);
                 Assert.Empty(panel.Resultat.Shots);
+
+                // The graph draws the hits of a result that has no series as well.
+                Result plain = new Result(panel.Shooter, 5, 0);
+                plain.AddShot(new Shot(1, 2f, true));
+                TimingGraph graph = new TimingGraph();
+                graph.Clear(10);
+                graph.ShowTreffer(plain);
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(graph.Width, graph.Height))
+                {
+                    graph.DrawToBitmap(bmp, new System.Drawing.Rectangle(0, 0, graph.Width, graph.Height));
+                    System.Drawing.Color hit = bmp.GetPixel(74, 9);
+                    Assert.True(hit.R > 200 && hit.G > 200 && hit.B < 100, hit.ToString());
+                }
             }
         }
     }

@@ -105,6 +105,11 @@ namespace CommanderKS
                         g.DrawString(t.ToString(), arialfon, Brushes.DarkCyan, x, this.Size.Height - 12);
                     }
                 }
+                gridpen.Dispose();
+                charpen.Dispose();
+                mnpen.Dispose();
+                letzehlz.Dispose();
+                arialfon.Dispose();
             }
             catch
             {
@@ -127,8 +132,12 @@ namespace CommanderKS
                         if (sh.Time > 0f)
                         {
                             // This gives the 1-based series row. With 5 shots per series, shot
-                            // index 7 falls in series 2.
-                            int s = (t / this._resultat.ShotsPerSerie) + 1;
+                            // index 7 falls in series 2; without series all shots use row 1.
+                            int s = 1;
+                            if (this._resultat.ShotsPerSerie > 0)
+                            {
+                                s = (t / this._resultat.ShotsPerSerie) + 1;
+                            }
                             float y = s * hz;
                             float tx = sh.Time * zbr;
                             // A positive value counts as a hit and uses image 4. Anything else
@@ -151,6 +160,7 @@ namespace CommanderKS
                             gd.DrawString(shotNumber.ToString(), arialfon, Brushes.Black, new PointF(tx - 5f, y - 6f));
                         }
                     }
+                    arialfon.Dispose();
                 }
             }
             catch

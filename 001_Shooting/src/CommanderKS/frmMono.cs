@@ -687,7 +687,8 @@ namespace CommanderKS
                 }
                 else
                 {
-                    TimeSpan tstopp = _timeCurrent.Subtract(_stopBase);
+                    // A series started inside this call has moved _stopBase past _timeCurrent.
+                    TimeSpan tstopp = DateTime.Now.Subtract(_stopBase);
                     // Example: 75.4 s since _stopBase gives mins 1 and secs 15, shown as "01:15".
                     // A non-empty holdstoppwatch replaces this with a fixed text.
                     int secs = (int)Math.Floor(tstopp.TotalSeconds % 60);
@@ -1028,6 +1029,12 @@ namespace CommanderKS
                 ev.Graphics.DrawString("- - - - - - - - - - -     C o m m a n d e r K S    -    w w w . t a r g e t s . e x a m p l e      - - - - - - - - - - - ", fnt8, Brushes.Black, new PointF(printX, printY));
 
                 ev.HasMorePages = false;
+                fnt24b.Dispose();
+                fnt18b.Dispose();
+                fnt12b.Dispose();
+                fnt8.Dispose();
+                p_norm.Dispose();
+                p_bold.Dispose();
             }
             catch (Exception ex)
             {

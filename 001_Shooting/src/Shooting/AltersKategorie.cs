@@ -41,7 +41,7 @@ namespace Shooting
             else if (alter < 45)
             {
 				_altersKat = AltersKategorien.E;
-				_katRang = 6;
+				_katRang = 7;
                 _katBezeichnung = "Elite";
             }
             else if (alter < 60)
