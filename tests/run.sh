@@ -7,7 +7,9 @@ packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //'
 log=$(mktemp)
 xlog=$(mktemp)
 # Xvfb picks a display number that is free (-displayfd) and, with no cookie file, takes local clients.
-Xvfb -displayfd 3 -nolisten tcp -screen 0 1280x800x24 3>"$xlog.display" >"$xlog" 2>&1 &
+# -noreset: without it the server resets when the xdpyinfo check below disconnects, and a client
+# that connects after that now and then gets "Could not open display".
+Xvfb -displayfd 3 -nolisten tcp -noreset -screen 0 1280x800x24 3>"$xlog.display" >"$xlog" 2>&1 &
 xvfb=$!
 trap 'kill $xvfb 2>/dev/null || true; rm -f "$log" "$xlog" "$xlog.display"' EXIT
 for i in $(seq 1 100); do
