@@ -646,8 +646,8 @@ namespace lanvivan.Lib
 
 					// The section name is not combined with Context here. The header is written in
 					// the caller's case with brackets removed.
-					if (SectionExists(sSection) && GetSection(sSection).ZeilenNr >= 0) {
-						Section s = GetSection(sSection);
+					Section s = GetSection(sSection);   // null, wenn nicht vorhanden
+					if (s != null && s.ZeilenNr >= 0) {
 						von = s.ZeilenNr;
 						// The block ends at the section's last key in the file, or at its header when
 						// it has none; keys set at run time (line -1) are not in the file. Lines after
