@@ -97,7 +97,7 @@ namespace lanvivan.Lib
                 if (onClientDisconnect != null)
                 {
                     if (_invokeControl != null && _invokeControl.InvokeRequired && !_runAsServer)
-                        _invokeControl.BeginInvoke((ClientDisconnect)onClientDisconnect, new object[] { this, sckId });
+                        _invokeControl.BeginInvoke(onClientDisconnect, new object[] { this, sckId });
                     else
                         onClientDisconnect(this, sckId);
                 }
@@ -115,7 +115,7 @@ namespace lanvivan.Lib
                 if (onDataReceived != null)
                 {
                     if (_invokeControl != null && _invokeControl.InvokeRequired && !_runAsServer)
-                        _invokeControl.BeginInvoke((DataReceived)onDataReceived, new object[] { this, sckId, message });
+                        _invokeControl.BeginInvoke(onDataReceived, new object[] { this, sckId, message });
                     else
                         onDataReceived(this, sckId, message);
                 }
@@ -417,17 +417,11 @@ namespace lanvivan.Lib
 
                 string sckId = workerSck.RemoteEndPoint.ToString();
 
-                bool lockTaken = false;
-                try
+                lock (_workerScks.SyncRoot)
                 {
                     // Adding a second connection with the same endpoint string throws, and the
                     // accept loop stops.
-                    System.Threading.Monitor.Enter(_workerScks.SyncRoot,ref lockTaken);
                     _workerScks.Add(sckId, workerSck);
-                }
-                finally
-                {
-                    if (lockTaken) System.Threading.Monitor.Exit(_workerScks.SyncRoot);
                 }
                 StateObject state = new StateObject(workerSck);
 
@@ -488,8 +482,7 @@ namespace lanvivan.Lib
                     //invoke the next call
                     StateObject state1 = new StateObject(sck);
 
-                    string rmtendp = sck.RemoteEndPoint.ToString();
-                    state1.id = rmtendp;
+                    state1.id = sck.RemoteEndPoint.ToString();
 
                     System.Net.Sockets.SocketError soer;
 
@@ -507,8 +500,7 @@ namespace lanvivan.Lib
             }
             catch (ObjectDisposedException)
             {
-                string sm = string.Format("SocketServer.ReceiveCallback: ObjectDisposedException");
-                _ErrLog(sm);
+                _ErrLog("SocketServer.ReceiveCallback: ObjectDisposedException");
             }
             catch (SocketException se)
             {
@@ -532,10 +524,8 @@ namespace lanvivan.Lib
             {
                 try
                 {
-                    bool lockTaken = false;
-                    try
+                    lock (_workerScks.SyncRoot)
                     {
-                        System.Threading.Monitor.Enter(_workerScks.SyncRoot,ref lockTaken);
                         int idx = _workerScks.IndexOfKey(sckId);
                         if (idx >= 0)  //already in liste
                         {
@@ -544,10 +534,6 @@ namespace lanvivan.Lib
                             // The close waits up to one second for unsent data.
                             sck.Close(1); // wait 1 Second
                         }
-                    }
-                    finally
-                    {
-                        if (lockTaken) System.Threading.Monitor.Exit(_workerScks.SyncRoot);
                     }
                 }
                 catch (Exception ex)
