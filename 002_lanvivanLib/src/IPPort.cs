@@ -68,8 +68,8 @@ namespace lanvivan.Lib
                 int i = ipadress.LastIndexOf(':');
                 if (i >= 0)
                 {
-                    port = Convert.ToInt32(ipadress.Substring(ipadress.LastIndexOf(':') + 1));
-                    ipa = ipadress.Substring(0, ipadress.LastIndexOf(':'));
+                    port = Convert.ToInt32(ipadress.Substring(i + 1));
+                    ipa = ipadress.Substring(0, i);
 
                     return new IPEndPoint(GetFirstIPv4Address(ipa), port);
                 }

@@ -639,10 +639,8 @@ namespace lanvivan.Lib
 				{
 					// When the section is not in the file, von and bis equal the line count, so the
 					// new block is appended after a blank separator line.
-					int n = _Zeilen.Count;
-					int m = _Zeilen.Count;
-					int von = n;
-					int bis = m;
+					int von = _Zeilen.Count;
+					int bis = _Zeilen.Count;
 
 					// The section name is not combined with Context here. The header is written in
 					// the caller's case with brackets removed.
