@@ -1,7 +1,3 @@
-using System.IO;
-using System.Windows.Forms;
-
-
 namespace Klappscheibe
 {
     /// <summary>

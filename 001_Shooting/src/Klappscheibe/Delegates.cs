@@ -1,7 +1,3 @@
-using System.Windows.Forms;
-using Klappscheibe;
-
-
 namespace Klappscheibe
 {
     public delegate void EvtModeChanged(object sender, ksMode mode, ksMenu menu);
