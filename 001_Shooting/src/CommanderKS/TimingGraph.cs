@@ -71,8 +71,8 @@ namespace CommanderKS
                 Pen gridpen = new Pen(Color.Black, 0.15f);
                 Pen charpen = new Pen(Color.DarkCyan, 0.15f);
                 Pen mnpen = new Pen(Color.DarkCyan, 0.15f);
-                Brush letzehlz = new SolidBrush(Color.FromArgb(0xff, 200, 200));
-                Font arialfon = new Font("Calibri", 8f);
+                Brush lastColumnBrush = new SolidBrush(Color.FromArgb(0xff, 200, 200));
+                Font labelFont = new Font("Calibri", 8f);
                 float hz = this.Height / 9f;
                 // Each second gets one column and one more column is added at the right edge. For
                 // example, width 376 and 30 seconds give 376 / 31 ≈ 12.1 px per second.
@@ -81,12 +81,12 @@ namespace CommanderKS
                 // For 30 seconds or fewer, the extra right-hand column is tinted.
                 if (this._schiesszeit <= 30)
                 {
-                    g.FillRectangle(letzehlz, new Rectangle((int) (this.Size.Width - zbr), 0, (int) zbr, this.Size.Height));
+                    g.FillRectangle(lastColumnBrush, new Rectangle((int) (this.Size.Width - zbr), 0, (int) zbr, this.Size.Height));
                 }
                 g.DrawRectangle(gridpen, new Rectangle(0, 0, this.Size.Width - 1, this.Size.Height - 1));
                 for (int i = 1; i <= 8; i++)
                 {
-                    float y = (0f + i) * hz;
+                    float y = i * hz;
                     g.DrawLine(charpen, 1f, y, this.Size.Width - 2, y);
                 }
                 for (int t = 1; t <= this._schiesszeit; t++)
@@ -102,14 +102,14 @@ namespace CommanderKS
                     {
                         float x = t * zbr;
                         g.DrawLine(mnpen, x, 1f, x, this.Size.Height - 2);
-                        g.DrawString(t.ToString(), arialfon, Brushes.DarkCyan, x, this.Size.Height - 12);
+                        g.DrawString(t.ToString(), labelFont, Brushes.DarkCyan, x, this.Size.Height - 12);
                     }
                 }
                 gridpen.Dispose();
                 charpen.Dispose();
                 mnpen.Dispose();
-                letzehlz.Dispose();
-                arialfon.Dispose();
+                lastColumnBrush.Dispose();
+                labelFont.Dispose();
             }
             catch
             {
@@ -122,7 +122,7 @@ namespace CommanderKS
             {
                 if ((this._resultat != null) && (this._resultat.Shots != null))
                 {
-                    Font arialfon = new Font("Calibri", 8f);
+                    Font labelFont = new Font("Calibri", 8f);
                     float hz = this.Height / 9f;
                     float zbr = this.Width / (this._schiesszeit + 1f);
                     for (int t = 0; t < this._resultat.Shots.Count; t++)
@@ -157,10 +157,10 @@ namespace CommanderKS
                                 // per series, index 7 is shot 3.
                                 shotNumber = (t % this._resultat.ShotsPerSerie) + 1;
                             }
-                            gd.DrawString(shotNumber.ToString(), arialfon, Brushes.Black, new PointF(tx - 5f, y - 6f));
+                            gd.DrawString(shotNumber.ToString(), labelFont, Brushes.Black, new PointF(tx - 5f, y - 6f));
                         }
                     }
-                    arialfon.Dispose();
+                    labelFont.Dispose();
                 }
             }
             catch
