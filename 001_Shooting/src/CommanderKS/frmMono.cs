@@ -50,8 +50,7 @@ namespace CommanderKS
             // If ACTUAL points past the end of the list, the panel is left without a shooter.
             if (Shooters.Count > actualShooter)
             {
-                Shooting.Shooter s = Shooters[actualShooter];
-                shooterPanel1.Shooter = s;
+                shooterPanel1.Shooter = Shooters[actualShooter];
             }
 
             // Checking a radio button here fires its CheckedChanged handler, which writes the INI
@@ -100,8 +99,7 @@ namespace CommanderKS
             if (s != null)
             {
                 shooterPanel1.Shooter = s;
-                int idx = Shooters.IndexOf(s);
-                actualShooter = idx;
+                actualShooter = Shooters.IndexOf(s);
                 // The selected index is written back 1-based, matching ReadShooters.
                 Ini.Instance.SetInt("[SHOOTERS]", "ACTUAL", actualShooter + 1);
                 Ini.Instance.WriteFile();
@@ -253,9 +251,9 @@ namespace CommanderKS
             lblKommando.BackColor = farbe;
         }
 
-        private void ExecStart(int _sekunde)
+        private void ExecStart(int sekunde)
         {
-            switch (_sekunde)
+            switch (sekunde)
             {
                 case 0:
                     {
@@ -345,9 +343,9 @@ namespace CommanderKS
             }
         }
 
-        private void ExecStartDuell(int _sekunde)
+        private void ExecStartDuell(int sekunde)
         {
-            switch (_sekunde)
+            switch (sekunde)
             {
                 case 0:
                     {
@@ -406,25 +404,25 @@ namespace CommanderKS
             }
         }
 
-        private void ExecSerieOpen(int _sekunde)
+        private void ExecSerieOpen(int sekunde)
         {
             // The open mode has no STOP or automatic next series. The next series is started with
             // btnNextSerie, which is only visible while mmUnbegrenzt is checked.
-            if (_sekunde < 68)  //Startsequenz
+            if (sekunde < 68)  //Startsequenz
             {
-                ExecStart(_sekunde);
+                ExecStart(sekunde);
             }
         }
 
-        private void ExecSerie30s(int _sekunde)
+        private void ExecSerie30s(int sekunde)
         {
-            if (_sekunde < 68)  //Startsequenz
+            if (sekunde < 68)  //Startsequenz
             {
-                ExecStart(_sekunde);
+                ExecStart(sekunde);
             }
             else
             {
-                switch (_sekunde)
+                switch (sekunde)
                 {
                     // START is at second 67, so 68 + 29 is 67 + 30: STOP comes exactly 30 s after
                     // START. The next series starts 16 s after STOP, at second 113. The 10, 8, 6
@@ -445,15 +443,15 @@ namespace CommanderKS
             }
         }
 
-        private void ExecSerie10s(int _sekunde)
+        private void ExecSerie10s(int sekunde)
         {
-            if (_sekunde < 68)  //Startsequenz
+            if (sekunde < 68)  //Startsequenz
             {
-                ExecStart(_sekunde);
+                ExecStart(sekunde);
             }
             else
             {
-                switch (_sekunde)
+                switch (sekunde)
                 {
                     case 68 + 9:
                         {
@@ -468,15 +466,15 @@ namespace CommanderKS
             }
         }
 
-        private void ExecSerie8s(int _sekunde)
+        private void ExecSerie8s(int sekunde)
         {
-            if (_sekunde < 68)  //Startsequenz
+            if (sekunde < 68)  //Startsequenz
             {
-                ExecStart(_sekunde);
+                ExecStart(sekunde);
             }
             else
             {
-                switch (_sekunde)
+                switch (sekunde)
                 {
                     case 68 + 7:
                         {
@@ -491,15 +489,15 @@ namespace CommanderKS
             }
         }
 
-        private void ExecSerie6s(int _sekunde)
+        private void ExecSerie6s(int sekunde)
         {
-        if (_sekunde < 68)  //Startsequenz
+        if (sekunde < 68)  //Startsequenz
                 {
-                    ExecStart(_sekunde);
+                    ExecStart(sekunde);
                 }
             else
             {
-                switch (_sekunde)
+                switch (sekunde)
                 {
                     case 68 + 5:
                         {
@@ -514,15 +512,15 @@ namespace CommanderKS
         }
         }
 
-        private void ExecSerie4s(int _sekunde)
+        private void ExecSerie4s(int sekunde)
         {
-       if (_sekunde < 68)  //Startsequenz
+       if (sekunde < 68)  //Startsequenz
                 {
-                    ExecStart(_sekunde);
+                    ExecStart(sekunde);
                 }
             else
             {
-                switch (_sekunde)
+                switch (sekunde)
                 {
                     case 68 + 3:
                         {
@@ -543,15 +541,15 @@ namespace CommanderKS
         /// 110, 3 s after the last green, and the next series starts at 126. _stopBase restarts at
         /// every phase change, so the stopwatch shows the time within the current phase.
         /// </summary>
-        private void ExecSerieDuell(int _sekunde)
+        private void ExecSerieDuell(int sekunde)
         {
-            if (_sekunde < 67)  //Startsequenz
+            if (sekunde < 67)  //Startsequenz
             {
-                ExecStartDuell(_sekunde);
+                ExecStartDuell(sekunde);
             }
             else
             {
-                switch (_sekunde)
+                switch (sekunde)
                 {
                     case 67:
                         {
@@ -614,12 +612,12 @@ namespace CommanderKS
 
         private void ExecAction()
         {
-            DateTime _timeCurrent = DateTime.Now;
+            DateTime timeCurrent = DateTime.Now;
 
             // Elapsed time is measured from _timeBase, not counted in ticks. A late or slow tick
             // therefore cannot shift the schedule, and moving _timeBase back in ExecStart jumps
             // straight ahead in it.
-            TimeSpan ts = _timeCurrent.Subtract(_timeBase);
+            TimeSpan ts = timeCurrent.Subtract(_timeBase);
             if (_runmode.Equals(RunModus.run))
             {
                 if (mmDuell.Checked)
@@ -687,7 +685,7 @@ namespace CommanderKS
                 }
                 else
                 {
-                    // A series started inside this call has moved _stopBase past _timeCurrent.
+                    // A series started inside this call has moved _stopBase past timeCurrent.
                     TimeSpan tstopp = DateTime.Now.Subtract(_stopBase);
                     // Example: 75.4 s since _stopBase gives mins 1 and secs 15, shown as "01:15".
                     // A non-empty holdstoppwatch replaces this with a fixed text.
@@ -828,24 +826,24 @@ namespace CommanderKS
         {
             if (rdb60mm.Checked) lochDurchmesser = 60;
 
-            lanvivan.Lib.Ini.Instance.SetInt("[CONFIG]", "LOCHDURCHMESSER", 60);
-            lanvivan.Lib.Ini.Instance.WriteFile();
+            Ini.Instance.SetInt("[CONFIG]", "LOCHDURCHMESSER", 60);
+            Ini.Instance.WriteFile();
         }
 
         private void rdb40mm_CheckedChanged(object sender, EventArgs e)
         {
             if (rdb40mm.Checked) lochDurchmesser = 40;
 
-            lanvivan.Lib.Ini.Instance.SetInt("[CONFIG]", "LOCHDURCHMESSER", 40);
-            lanvivan.Lib.Ini.Instance.WriteFile();
+            Ini.Instance.SetInt("[CONFIG]", "LOCHDURCHMESSER", 40);
+            Ini.Instance.WriteFile();
         }
 
         private void rdb30mm_CheckedChanged(object sender, EventArgs e)
         {
             if (rdb30mm.Checked) lochDurchmesser = 30;
 
-            lanvivan.Lib.Ini.Instance.SetInt("[CONFIG]", "LOCHDURCHMESSER", 30);
-            lanvivan.Lib.Ini.Instance.WriteFile();
+            Ini.Instance.SetInt("[CONFIG]", "LOCHDURCHMESSER", 30);
+            Ini.Instance.WriteFile();
         }
 
         void ClearResultat()
@@ -929,7 +927,7 @@ namespace CommanderKS
                 {
                     try
                     {
-                        System.Drawing.Printing.PrintDocument pd = new System.Drawing.Printing.PrintDocument();
+                        PrintDocument pd = new PrintDocument();
 
                         pd.PrintPage += new PrintPageEventHandler(this.pd_PrintPage);
 
@@ -1018,7 +1016,7 @@ namespace CommanderKS
                 // right of the series total box, which ends at x + 116. Page units are
                 // millimetres, and each row is 8 mm high.
                 xp_pos = printX + 118;
-                yp_pos = printY + 0 + (shooterPanel1.Resultat.SeriesCount - 1) * 8;
+                yp_pos = printY + (shooterPanel1.Resultat.SeriesCount - 1) * 8;
                 ev.Graphics.DrawRectangle(p_bold, xp_pos, yp_pos, 20, 8);
                 ev.Graphics.DrawString(shooterPanel1.Resultat.Total.ToString("#0"), fnt18b, Brushes.Black, new PointF(xp_pos + 7, yp_pos + 1));
 
