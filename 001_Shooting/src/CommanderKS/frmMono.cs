@@ -952,21 +952,21 @@ namespace CommanderKS
             {
                 ev.Graphics.PageUnit = GraphicsUnit.Millimeter;
 
-                Font fnt24b = new Font("Calibri", 20);
-                Font fnt18b = new Font("Calibri", 14);
-                Font fnt12b = new Font("Calibri", 10);
+                Font fnt20 = new Font("Calibri", 20);
+                Font fnt14 = new Font("Calibri", 14);
+                Font fnt10 = new Font("Calibri", 10);
                 Font fnt8 = new Font("Calibri", 8);
 
                 float printX = 30;
                 float printY = 10;
                 ev.Graphics.DrawString("Klappscheibenwettkampf 5-Schüssige Luftpistole 10m",
-                                            fnt24b, Brushes.Black, printX, printY,
+                                            fnt20, Brushes.Black, printX, printY,
                                                new StringFormat());
 
-                printY += fnt24b.GetHeight(ev.Graphics) * 2;
+                printY += fnt20.GetHeight(ev.Graphics) * 2;
 
-                ev.Graphics.DrawString(String.Format("Name: {0}     Jg: {1}    Kat: {2}", shooterPanel1.Shooter.Name, shooterPanel1.Shooter.GeburtsJahr, shooterPanel1.Shooter.AltersKat.Kat), fnt18b, Brushes.Black, printX, printY);
-                printY += fnt18b.GetHeight(ev.Graphics) * 1.5F;
+                ev.Graphics.DrawString(String.Format("Name: {0}     Jg: {1}    Kat: {2}", shooterPanel1.Shooter.Name, shooterPanel1.Shooter.GeburtsJahr, shooterPanel1.Shooter.AltersKat.Kat), fnt14, Brushes.Black, printX, printY);
+                printY += fnt14.GetHeight(ev.Graphics) * 1.5F;
 
                 string modus = "";
                 if (mmUnbegrenzt.Checked) modus = "ohne Zeitlimit";
@@ -978,8 +978,8 @@ namespace CommanderKS
                 if (mm4s.Checked) modus = "Zeitlimit 4s";
                 if (mmDuell.Checked) modus = "Duell 7/3";
 
-                ev.Graphics.DrawString(String.Format("Lochdurchmesser: {0}mm           Datum: {1}      {2}", lochDurchmesser, DateTime.Now.ToString("dd.MMM.yyyy"), modus), fnt18b, Brushes.Black, printX, printY);
-                printY += fnt18b.GetHeight(ev.Graphics) * 2F;
+                ev.Graphics.DrawString(String.Format("Lochdurchmesser: {0}mm           Datum: {1}      {2}", lochDurchmesser, DateTime.Now.ToString("dd.MMM.yyyy"), modus), fnt14, Brushes.Black, printX, printY);
+                printY += fnt14.GetHeight(ev.Graphics) * 2F;
 
                 Pen p_norm = new Pen(Brushes.Black, 0.15F);
                 Pen p_bold = new Pen(Brushes.Black, 0.36F);
@@ -1002,13 +1002,13 @@ namespace CommanderKS
                         xp_pos = printX + 20 + shot * 12;
 
                         ev.Graphics.DrawRectangle(p_norm, xp_pos, yp_pos, 12, 8);
-                        ev.Graphics.DrawString(tr, fnt18b, Brushes.Black, new PointF(printX + 24 + shot * 12, printY + 1 + serie * 8));
+                        ev.Graphics.DrawString(tr, fnt14, Brushes.Black, new PointF(printX + 24 + shot * 12, printY + 1 + serie * 8));
                     }
-                    ev.Graphics.DrawString(String.Format("Serie {0}", (serie + 1)), fnt12b, Brushes.Black, new PointF(printX + 4, yp_pos + 2));
+                    ev.Graphics.DrawString(String.Format("Serie {0}", (serie + 1)), fnt10, Brushes.Black, new PointF(printX + 4, yp_pos + 2));
                     ev.Graphics.DrawRectangle(p_norm, printX + 80, yp_pos, 24, 8);
-                    ev.Graphics.DrawString("Total", fnt12b, Brushes.Black, new PointF(printX + 92, yp_pos + 2));
+                    ev.Graphics.DrawString("Total", fnt10, Brushes.Black, new PointF(printX + 92, yp_pos + 2));
                     ev.Graphics.DrawRectangle(p_norm, printX + 104, yp_pos, 12, 8);
-                    ev.Graphics.DrawString(shooterPanel1.Resultat.SerieTotal(serie).ToString("#0"), fnt18b, Brushes.Black, new PointF(printX + 108, yp_pos + 1));
+                    ev.Graphics.DrawString(shooterPanel1.Resultat.SerieTotal(serie).ToString("#0"), fnt14, Brushes.Black, new PointF(printX + 108, yp_pos + 1));
 
                 }
 
@@ -1018,7 +1018,7 @@ namespace CommanderKS
                 xp_pos = printX + 118;
                 yp_pos = printY + (shooterPanel1.Resultat.SeriesCount - 1) * 8;
                 ev.Graphics.DrawRectangle(p_bold, xp_pos, yp_pos, 20, 8);
-                ev.Graphics.DrawString(shooterPanel1.Resultat.Total.ToString("#0"), fnt18b, Brushes.Black, new PointF(xp_pos + 7, yp_pos + 1));
+                ev.Graphics.DrawString(shooterPanel1.Resultat.Total.ToString("#0"), fnt14, Brushes.Black, new PointF(xp_pos + 7, yp_pos + 1));
 
                 printX = 45;
                 // The footer starts 4 mm below the bottom of the last row.
@@ -1027,9 +1027,9 @@ namespace CommanderKS
                 ev.Graphics.DrawString("- - - - - - - - - - -     C o m m a n d e r K S    -    w w w . t a r g e t s . e x a m p l e      - - - - - - - - - - - ", fnt8, Brushes.Black, new PointF(printX, printY));
 
                 ev.HasMorePages = false;
-                fnt24b.Dispose();
-                fnt18b.Dispose();
-                fnt12b.Dispose();
+                fnt20.Dispose();
+                fnt14.Dispose();
+                fnt10.Dispose();
                 fnt8.Dispose();
                 p_norm.Dispose();
                 p_bold.Dispose();
